@@ -346,26 +346,31 @@ public class SpawnObjects : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0) && hit.collider != null)
         {
-            // Clear each neighbour's link back to this node before destroying it.
+            // Clear each neighbour's link back to this node, and refresh its ConnectedNodes, before
+            // destroying it.
             GridDataNode path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.forward;
             if (path != null)
             {
                 path.back = null;
+                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
             path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.left;
             if (path != null)
             {
                 path.right = null;
+                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
             path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.right;
             if (path != null)
             {
                 path.left = null;
+                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
             path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.back;
             if (path != null)
             {
                 path.forward = null;
+                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
             Destroy(hit.transform.gameObject);
         }
