@@ -147,6 +147,7 @@ public class Game
     public void Run(string line)
     {
         int frames = 1;
+        Input.Clear();
         foreach (string word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
         {
             string[] axis = word.Split('=');
@@ -155,7 +156,6 @@ public class Game
             else Input.held.Add(Enum.Parse<KeyCode>(word, true));
         }
         for (int i = 0; i < frames; i++) PlayerLoop.Frame();
-        Input.Clear();
     }
 
     public string Report()
@@ -178,7 +178,7 @@ public class Game
             text.AppendLine($"cart {cart.transform.position} yaw {Yaw(cart.transform):F0} moving {cart.isMoving}");
         }
         text.AppendLine($"arm triggers {string.Join(" ", animator.triggers)}");
-        text.AppendLine($"wheel angular velocity {wheelBody.angularVelocity} _MotionAmount {wheel.GetComponent<Renderer>().material.GetFloat("_MotionAmount").ToString("F3", CultureInfo.InvariantCulture)}");
+        text.AppendLine($"wheel angular velocity {wheelBody.angularVelocity} _MotionAmount {(wheel.GetComponent<Renderer>().material.GetFloat("_MotionAmount") + 0f).ToString("F3", CultureInfo.InvariantCulture)}");
         text.Append($"spinner facing {spinner.transform.forward}");
         animator.triggers.Clear();
         return text.ToString();

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Space, LeftShift, Alpha1, Alpha2, A, B, C, D, R, S, V, W,
+        Space, LeftShift, Alpha1, Alpha2, A, B, C, D, R, S, V, W,
         UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0
     }
 
