@@ -82,10 +82,12 @@ public class CartController : MonoBehaviour
                 interpTime += speed * Time.deltaTime;
             }
 
-            // Segment done. Reaching an end piece rebuilds the path from that end and stops the
+            // Segment done. A corner is finished to its full 90 degrees, so the next baseline
+            // carries no error. Reaching an end piece rebuilds the path from that end and stops the
             // cart, so B must be pressed again to run back.
             if (interpTime > 1f)
             {
+                if (path[currentIndex].GetComponent<ObjectData>().objectType == 2) transform.rotation = currentRotation * Quaternion.Euler(0, 0, isPositiveRotation() ? 90 : -90);
                 if (path[currentIndex + 1].GetComponent<ObjectData>().objectType == 1)
                 {
                     InvertPath();

@@ -191,7 +191,9 @@ public class SpawnObjects : MonoBehaviour
             cloneObjectPosition = new Vector3(cloneObjectPosition.x + gridSize, cloneObjectPosition.y, cloneObjectPosition.z);
         }
 
-        if (isGridSpotFree(hit) && Input.GetMouseButtonDown(0))
+        // Without ground in range there is no cell, so the hologram hides and nothing is placed.
+        if (!found) ObjectHoloClone.GetComponent<Renderer>().enabled = false;
+        else if (isGridSpotFree(hit) && Input.GetMouseButtonDown(0))
         {
             InstantiateNewObject(cloneObjectPosition, initialClonePos);
         }
@@ -340,7 +342,8 @@ public class SpawnObjects : MonoBehaviour
 
         hit = new RaycastHit();
 
-        Physics.Raycast(deletePos, new Vector3(1f, 0, 1f), out hit, (float)(Math.Sqrt(Math.Sqrt(2) + Math.Sqrt(2)) - .02), placedObject);
+        // Without ground in range the probe is skipped, so nothing is marked or deleted.
+        if (found) Physics.Raycast(deletePos, new Vector3(1f, 0, 1f), out hit, (float)(Math.Sqrt(Math.Sqrt(2) + Math.Sqrt(2)) - .02), placedObject);
 
         deletionHologram(hit);
 

@@ -114,7 +114,7 @@ public class PlayerMovement : MonoBehaviour
 
             if (Input.GetKey(sprintKey))
             {
-                limitedVel = flatVel.normalized * moveSpeed;
+                limitedVel = flatVel.normalized * Mathf.Min(flatVel.magnitude, moveSpeed * sprintMultiplier);
             }
             else
             {

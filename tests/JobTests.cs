@@ -54,7 +54,7 @@ public class JobTests
         Assert.InRange(player.position.z, 4f, 5.1f);
         Play(game, "50 LeftShift W");
         Vector3 velocity = game.player.GetComponent<Rigidbody>().velocity;
-        Near(7f, new Vector3(velocity.x, 0, velocity.z).magnitude);
+        Near(10.5f, new Vector3(velocity.x, 0, velocity.z).magnitude);
 
         // Space held through the jump: no second jump in the air once the cooldown is over.
         Play(game, "25 Space");
@@ -105,9 +105,13 @@ public class JobTests
     [Fact]
     public void BuildRules()
     {
+        // With the sky in view there is no cell, so a click places nothing.
+        Game game = Play("10", "1 Alpha1", "1 MouseY=30", "1 Mouse0");
+        Assert.Empty(game.Pieces());
+
         // Scrolling up from Rail wraps to RailEdge, and down from RailEdge back to Rail; a click on an
         // occupied cell places nothing.
-        Game game = Play("10", "1 Alpha1", "1 Scroll=1", "1 MouseY=-20", "1 Mouse0", "1 Mouse0");
+        Play(game, "1 Scroll=1", "1 MouseY=-50", "1 Mouse0", "1 Mouse0");
         Assert.Equal(2, Assert.Single(game.Pieces()).objectType);
         Play(game, "1 Scroll=-1", "1 MouseY=8", "1 Mouse0");
         Assert.Equal(0, Piece(game, 0, 1).objectType);
@@ -117,8 +121,12 @@ public class JobTests
     [Fact]
     public void DeletePiece()
     {
+        // With the sky in view a click deletes nothing.
         Game game = Play(straightTrack);
-        Play(game, "1 Alpha2", "1 MouseY=6");
+        Play(game, "1 Alpha2", "1 MouseY=60", "1 Mouse0");
+        Assert.Equal(3, game.Pieces().Count());
+
+        Play(game, "1 MouseY=-54");
         Vector3 railPosition = Piece(game, 0, 1).transform.position;
         Assert.Contains(PlayerLoop.scene, o => o.GetComponent<Renderer>() is Renderer r && r.enabled
             && r.material == game.spawn.HologramDeleteMaterial && o.transform.position.Equals(railPosition));
@@ -171,7 +179,7 @@ public class JobTests
         Transform cart = Assert.Single(game.Carts()).transform;
         Assert.InRange(cart.position.x, 2.5f, 3f);
         Near(3f, cart.position.z);
-        Near(180f, Game.Yaw(cart), 5f);
+        Near(180f, Math.Abs(Game.Yaw(cart)), 0.5f);
     }
 
     [Fact]
