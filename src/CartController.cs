@@ -159,7 +159,7 @@ public class CartController : MonoBehaviour
     /// </summary>
     Vector3 doLerp(Vector3 start, Vector3 end, object corner, float t)
     {
-        return corner == null ? Vector3.Lerp(start, end, t) : (Vector3)QuadraticLerp(start, (Vector3)corner, end, t);
+        return corner == null ? Vector3.Lerp(start, end, t) : QuadraticLerp(start, (Vector3)corner, end, t);
     }
 
     Quaternion doRotation(Quaternion start, Quaternion end, float t)

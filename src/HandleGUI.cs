@@ -62,7 +62,7 @@ public class HandleGUI : MonoBehaviour
             return;
         }
         GameObject gameObj = hit.transform.gameObject;
-        if (gameObj.transform.gameObject.GetComponent<CartController>().isMoving)
+        if (gameObj.GetComponent<CartController>().isMoving)
         {
             BImage.enabled = false;
             return;

@@ -7,6 +7,6 @@ public class MoveCamera : MonoBehaviour
     void Update()
     {
         // Copies position only and leaves rotation alone.
-        transform.position = new Vector3(playerPosition.position.x, playerPosition.position.y, playerPosition.position.z);
+        transform.position = playerPosition.position;
     }
 }

@@ -175,7 +175,7 @@ public class SpawnObjects : MonoBehaviour
         ObjectHoloClone.transform.position = new Vector3(Mathf.Floor(hit.point.x / gridSize) * gridSize, hit.point.y, Mathf.Floor(hit.point.z / gridSize) * gridSize);
         Vector3 cloneObjectPosition = new Vector3(Mathf.Floor(hit.point.x / gridSize) * gridSize, hit.point.y, Mathf.Floor(hit.point.z / gridSize) * gridSize);
 
-        Vector3 initialClonePos = new Vector3(cloneObjectPosition.x, cloneObjectPosition.y, cloneObjectPosition.z);
+        Vector3 initialClonePos = cloneObjectPosition;
         // Per-rotation corner offsets: 0 is +z, 1 is +x+z, 2 is +x, and 3 needs none. rotateObject
         // and InstantiateNewObject use the same table.
         if(objectRotation == 0)
@@ -299,7 +299,7 @@ public class SpawnObjects : MonoBehaviour
         {
             ObjectHoloClone.GetComponent<Renderer>().enabled = false;
         }
-        return hit.collider == null ? true : false;
+        return hit.collider == null;
     }
 
     /// <summary>
