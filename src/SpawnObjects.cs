@@ -205,33 +205,33 @@ public class SpawnObjects : MonoBehaviour
         // indices. With gridSize 2, rotation 1 and position (6, 10), the corner is (4, 8) and the
         // cell is (2, 4). gridSize is truncated to int, so it must be at least 1 or the division
         // throws.
-        int xVal = 0, yVal = 0;
+        int xVal = 0, zVal = 0;
         if (objectRotation == 0)
         {
             xVal = (int)objectClonePosition.x;
-            yVal = (int)(objectClonePosition.z) - (int)(gridSize);
+            zVal = (int)(objectClonePosition.z) - (int)(gridSize);
         }
         else if (objectRotation == 1)
         {
             xVal = (int)objectClonePosition.x - (int)(gridSize);
-            yVal = (int)(objectClonePosition.z) - (int)(gridSize);
+            zVal = (int)(objectClonePosition.z) - (int)(gridSize);
         }
         else if (objectRotation == 2)
         {
             xVal = (int)(objectClonePosition.x) - (int)(gridSize);
-            yVal = (int)(objectClonePosition.z);
+            zVal = (int)(objectClonePosition.z);
         }
         else if (objectRotation == 3)
         {
             xVal = (int)(objectClonePosition.x);
-            yVal = (int)(objectClonePosition.z);
+            zVal = (int)(objectClonePosition.z);
         }
         xVal = xVal / (int)(gridSize);
-        yVal = yVal / (int)(gridSize);
+        zVal = zVal / (int)(gridSize);
 
         // This copies the rotated clone, so the current rotation carries over.
         GameObject newObj = Instantiate(ObjectClone, objectClonePosition, ObjectClone.transform.rotation);
-        newObj.GetComponent<ObjectData>().setValues(xVal, yVal, objectRotation, objectSelection, new GridDataNode(newObj));
+        newObj.GetComponent<ObjectData>().setValues(xVal, zVal, objectRotation, objectSelection, new GridDataNode(newObj));
 
         RaycastHit newHit;
         // Probe for the cell at +z. The ray starts 0.01 inside the corner and 0.03 up, and runs
@@ -351,29 +351,29 @@ public class SpawnObjects : MonoBehaviour
         {
             // Clear each neighbour's link back to this node, and refresh its ConnectedNodes, before
             // destroying it.
-            GridDataNode path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.forward;
-            if (path != null)
+            GridDataNode neighbour = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.forward;
+            if (neighbour != null)
             {
-                path.back = null;
-                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
+                neighbour.back = null;
+                neighbour.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
-            path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.left;
-            if (path != null)
+            neighbour = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.left;
+            if (neighbour != null)
             {
-                path.right = null;
-                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
+                neighbour.right = null;
+                neighbour.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
-            path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.right;
-            if (path != null)
+            neighbour = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.right;
+            if (neighbour != null)
             {
-                path.left = null;
-                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
+                neighbour.left = null;
+                neighbour.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
-            path = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.back;
-            if (path != null)
+            neighbour = hit.transform.gameObject.GetComponent<ObjectData>().objectNode.back;
+            if (neighbour != null)
             {
-                path.forward = null;
-                path.dataObject.GetComponent<ObjectData>().setConnectedNodes();
+                neighbour.forward = null;
+                neighbour.dataObject.GetComponent<ObjectData>().setConnectedNodes();
             }
             Destroy(hit.transform.gameObject);
         }
